@@ -15,6 +15,7 @@ namespace ObroRo_Ext
         static int Main()
         {
 			string logDir = string.Empty;
+			string argumentFile = string.Empty;
 
 			try
 			{
@@ -31,7 +32,8 @@ namespace ObroRo_Ext
 						commandLine = commandLine.Substring(/* strlen(R"(Program.exe Args)"*/ 1 + spaceIndex);
 					}
 				}
-				string[] Arguments = File.ReadAllLines(commandLine.Trim());
+				argumentFile = commandLine.Trim();
+				string[] Arguments = File.ReadAllLines(argumentFile);
 				if (2 <= Arguments.Length)
 				{
 					if ("Version=2" == Arguments[0] && "Method=PUT" == Arguments[1])
@@ -70,6 +72,9 @@ namespace ObroRo_Ext
 			{
 				Log log = new Log(logDir);
 				log.Write(@"Upload_Exception", exception.Message);
+				// The connector reads it back beside the argument file: same name, .bin.
+				if (!string.IsNullOrEmpty(argumentFile))
+					ExternalExeException.Serialize(exception, Path.ChangeExtension(argumentFile, ".bin"));
 			}
 
 			return (int)HttpStatusCode.NotAcceptable;

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CB_Alfresco.Alfresco;
+using GALRANIA.Common;
 using Kofax.ReleaseLib;
+using IndexField = CB_Alfresco.Alfresco.IndexField;
 
 namespace ObroRo
 {

@@ -424,7 +424,7 @@ namespace ObroRo
             {
                 // Only this exact GUID maps to Basic; any other GUID, including an empty one,
                 // gives Ticket.
-                this.Authorization = (value == new Guid("{CBCD68F3-2586-4DF0-A370-7A9ABCA66485}")) ? AuthorizationMode.Basic : AuthorizationMode.Ticket;
+                this.Authorization = (value == new Guid("{CBCD68F3-2586-4DF0-A370-7A9ABCA66485}")) ? AuthorizationMode.BasicAuthentication : AuthorizationMode.Ticket;
             }
         }
         

@@ -22,15 +22,19 @@ namespace ObroRo
         public void Dispose()
         {
             // The child collections are released before their owner, each with
-            // FinalReleaseComObject, which drops every runtime callable wrapper reference at once.
+            // FinalReleaseComObject, which drops every runtime callable wrapper reference at once,
+            // when they are COM objects.
             // Setting the property to null makes a second Dispose do nothing.
             if (this.SetupData != null)
             {
-                Marshal.FinalReleaseComObject(this.SetupData.BatchFields);
-                Marshal.FinalReleaseComObject(this.SetupData.CustomProperties);
-                Marshal.FinalReleaseComObject(this.SetupData.IndexFields);
-                Marshal.FinalReleaseComObject(this.SetupData.Links);
-                Marshal.FinalReleaseComObject(this.SetupData);
+                if (Marshal.IsComObject(this.SetupData))
+                {
+                    Marshal.FinalReleaseComObject(this.SetupData.BatchFields);
+                    Marshal.FinalReleaseComObject(this.SetupData.CustomProperties);
+                    Marshal.FinalReleaseComObject(this.SetupData.IndexFields);
+                    Marshal.FinalReleaseComObject(this.SetupData.Links);
+                    Marshal.FinalReleaseComObject(this.SetupData);
+                }
                 this.SetupData = null;
             }
         }

@@ -19,7 +19,8 @@ namespace GALRANIA.Common.Kofax
         {
             if (null != m_ComObject)
             {
-                Marshal.FinalReleaseComObject(m_ComObject);
+                if (Marshal.IsComObject(m_ComObject))
+                    Marshal.FinalReleaseComObject(m_ComObject);
                 m_ComObject = null;
             }
         }
