@@ -73,8 +73,13 @@ namespace ObroRo_Ext
 				Log log = new Log(logDir);
 				log.Write(@"Upload_Exception", exception.Message);
 				// The connector reads it back beside the argument file: same name, .bin.
-				if (!string.IsNullOrEmpty(argumentFile))
+				try
+				{
 					ExternalExeException.Serialize(exception, Path.ChangeExtension(argumentFile, ".bin"));
+				}
+				catch (Exception)
+				{
+				}
 			}
 
 			return (int)HttpStatusCode.NotAcceptable;

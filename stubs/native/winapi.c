@@ -7,16 +7,38 @@
 #include <unistd.h>
 
 /* kernel32 GetShortPathName: Linux paths have no 8.3 names, so an existing path is its own short
- * name. Returns the length copied, the size needed when the buffer is too small, 0 on failure. */
+ * name, written with the separator of this system: under MONO_IOMAP a path with backslashes names
+ * the folders of its '/' form, and that form survives being passed on a command line. Returns the
+ * length copied, the size needed when the buffer is too small, 0 on failure. */
 int GetShortPathName(const char *longPath, char *shortPath, int bufferLength)
 {
-    size_t length;
-    if (longPath == NULL || access(longPath, F_OK) != 0)
+    char *unixPath;
+    size_t length, i;
+    if (longPath == NULL)
         return 0;
     length = strlen(longPath);
+    unixPath = strdup(longPath);
+    if (unixPath == NULL)
+        return 0;
+    for (i = 0; i < length; i++)
+        if (unixPath[i] == '\\')
+            unixPath[i] = '/';
+    if (access(unixPath, F_OK) != 0)
+    {
+        free(unixPath);
+        if (access(longPath, F_OK) != 0)
+            return 0;
+        unixPath = strdup(longPath);
+        if (unixPath == NULL)
+            return 0;
+    }
     if ((int)length >= bufferLength)
+    {
+        free(unixPath);
         return (int)length + 1;
-    memcpy(shortPath, longPath, length + 1);
+    }
+    memcpy(shortPath, unixPath, length + 1);
+    free(unixPath);
     return (int)length;
 }
 

@@ -244,7 +244,7 @@ namespace CB_Alfresco.Alfresco
             XmlNode node = m_Service.SelectSingleNode(xpath, Namespaces(m_Service));
             if (null == node)
                 throw new UrlIsNotAlfresco();
-            return node.Value;
+            return node.InnerText;
         }
 
         private XmlDocument Get(string url, string functionName)
