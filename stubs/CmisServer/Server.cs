@@ -41,6 +41,7 @@ namespace CmisServer
             m_Model = model;
             Directory.CreateDirectory(m_Root);
             m_Listener.Prefixes.Add(m_Base + "/");
+            m_Listener.Prefixes.Add(string.Format("http://localhost:{0}/alfresco/", port));
         }
 
         public string Url => m_Base;
