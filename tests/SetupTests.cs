@@ -215,5 +215,78 @@ namespace Tests
                 Assert.Equal("The connector has not been activated.\r\n\r\nThe PDF image file type is not available.", refused.Message);
             }
         }
+
+        /// <summary>Closes each setup dialog that opens, counting them.</summary>
+        private static int DialogsOpenedDuring(Action action)
+        {
+            int opened = 0;
+            SetupDialog last = null;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                SetupDialog dialog = Application.OpenForms.OfType<SetupDialog>().FirstOrDefault();
+                if (null != dialog && dialog != last)
+                {
+                    opened++;
+                    last = dialog;
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+            action();
+            timer.Stop();
+            return opened;
+        }
+
+        [Fact]
+        public void DeletedIndexFieldsOpenTheSetupOnceAtTheEnd()
+        {
+            ReleaseSetupData setup = Configured(m_Repository.Url);
+            Assert.Equal(1, DialogsOpenedDuring(() =>
+            {
+                foreach (KfxActionValue action in new[] { KfxActionValue.KFX_REL_START, KfxActionValue.KFX_REL_INDEXFIELD_DELETE, KfxActionValue.KFX_REL_INDEXFIELD_DELETE, KfxActionValue.KFX_REL_END })
+                    Assert.Equal(0, CaptureHost.Program.Action(setup, action));
+            }));
+            Assert.Equal(0, DialogsOpenedDuring(() => CaptureHost.Program.Action(setup, KfxActionValue.KFX_REL_END)));
+            Assert.Equal(1, DialogsOpenedDuring(() => CaptureHost.Program.Action(setup, KfxActionValue.KFX_REL_UPGRADE)));
+        }
+
+        [Fact]
+        public void LicenseDialogPreviewsALevelAndRefusesAnInvalidCode()
+        {
+            Activation.Exporter = ExporterSettings.Exporter;
+            string preview = null;
+            bool refused = false;
+            using (var dialog = new ActivationDialog())
+            {
+                var timer = new Timer { Interval = 200 };
+                DateTime deadline = DateTime.Now.AddSeconds(30);
+                timer.Tick += (sender, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form != dialog && "Activate Export Connector" == form.Text);
+                    if (null == preview && dialog.Visible)
+                    {
+                        Control<TextBox>(dialog, "txtActivationCode").Text = "K" + new string('0', 36);
+                        preview = Control<Label>(dialog, "txtLicenseLevel").Text;
+                        dialog.BeginInvoke(new Action(() => Control<Button>(dialog, "btnActivate").PerformClick()));
+                    }
+                    else if (null != box)
+                    {
+                        refused = true;
+                        box.Close();
+                    }
+                    else if (refused || DateTime.Now > deadline)
+                    {
+                        timer.Stop();
+                        dialog.Close();
+                    }
+                };
+                timer.Start();
+                dialog.ShowDialog();
+            }
+            Assert.Equal("K", preview);
+            Assert.True(refused);
+            Assert.False(Activation.IsActivated());
+        }
     }
 }
