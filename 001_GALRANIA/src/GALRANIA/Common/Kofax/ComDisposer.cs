@@ -4,7 +4,8 @@ using System.Runtime.InteropServices;
 namespace GALRANIA.Common.Kofax
 {
     /// <summary>
-    /// Releases a COM object fully when disposed. Repeated Dispose calls do nothing.
+    /// Releases a COM object fully when disposed; an object that is not a COM object needs no
+    /// release. Repeated Dispose calls do nothing.
     /// </summary>
     internal class ComDisposer : IDisposable
     {
