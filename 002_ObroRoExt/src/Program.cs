@@ -81,6 +81,12 @@ namespace ObroRo_Ext
 				{
 				}
 			}
+			finally
+			{
+				// Under Mono the runtime can abort at exit while the closed connection's socket
+				// work is still queued: a short pause lets it finish.
+				System.Threading.Thread.Sleep(100);
+			}
 
 			return (int)HttpStatusCode.NotAcceptable;
 		}

@@ -31,15 +31,23 @@ namespace CaptureHost
             string batchClassFile = args[1];
             ReleaseSetupData setup = BatchClass.Load(batchClassFile);
             setup.Applied += (sender, e) => BatchClass.Save(batchClassFile, setup);
+            int result;
             switch (args[0])
             {
                 case "setup":
-                    return Setup(setup);
+                    result = Setup(setup);
+                    break;
                 case "action":
-                    return args.Skip(2).Select(action => Action(setup, (KfxActionValue)Enum.Parse(typeof(KfxActionValue), action))).Max();
+                    result = args.Skip(2).Select(action => Action(setup, (KfxActionValue)Enum.Parse(typeof(KfxActionValue), action))).Max();
+                    break;
                 default:
-                    return Export(setup, args[2]);
+                    result = Export(setup, args[2]);
+                    break;
             }
+            // Under Mono the runtime can abort at exit while a closed connection's socket work is
+            // still queued: a short pause lets it finish.
+            System.Threading.Thread.Sleep(100);
+            return result;
         }
 
         /// <summary>Creates the class of the connector that has this ProgId.</summary>
