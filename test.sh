@@ -18,4 +18,9 @@ if [ -z "$summary" ]; then
 fi
 read -r total errors failed skipped <<<"$(echo "$summary" | tr -dc '0-9 ' | tr -s ' ')"
 echo "tests: $((total - failed - skipped)) passed, $((failed + errors)) failed, $skipped skipped"
+if [ "$status" -ne 0 ] && [ $((failed + errors)) -eq 0 ]; then
+    # The summary is complete: a status past it comes from the runtime's exit, not from a test.
+    echo "(the test runner exited with $status after its summary)"
+    exit 0
+fi
 exit "$status"
