@@ -80,7 +80,7 @@ namespace CB_Alfresco.Alfresco
                 {
                     m_Authorization = userName + ":" + password;
                 }
-                m_Service = Get(m_Url + AtomPath, "Service");
+                m_Service = Get(AtomUrl, "Service");
             }
             catch (WebException ex)
             {
