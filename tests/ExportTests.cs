@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Kofax.ReleaseLib;
 using ObroRo;
 using Xunit;
@@ -34,7 +35,7 @@ namespace Tests
             File.WriteAllLines(Path.Combine(m_Batch, name + ".txt"), values);
         }
 
-        /// <summary>Exports the batch; returns the host's exit code and what it printed.</summary>
+        /// <summary>Exports the batch; returns the host's exit code and what it printed, without the lines that the server prints from its own thread.</summary>
         private int Export(ReleaseSetupData setup, out string output)
         {
             TextWriter console = Console.Out;
@@ -47,7 +48,7 @@ namespace Tests
             finally
             {
                 Console.SetOut(console);
-                output = writer.ToString();
+                output = string.Join(Environment.NewLine, writer.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.None).Where(line => !Regex.IsMatch(line, "^[A-Z]+ /alfresco/")));
             }
         }
 
