@@ -112,8 +112,7 @@ namespace CmisServer
                 if (null == user || !m_Model.Users.TryGetValue(user, out string expected) || expected != password)
                     throw new Reply(403, "Login failed.");
                 string ticket = "TICKET_" + Guid.NewGuid().ToString("N");
-                lock (m_Tickets)
-                    m_Tickets[ticket] = user;
+                m_Tickets[ticket] = user;
                 Send(response, 200, "application/json", Encoding.UTF8.GetBytes("{\"data\":{\"ticket\":\"" + ticket + "\"}}"));
                 return;
             }
@@ -127,10 +126,7 @@ namespace CmisServer
 
             if (path.StartsWith("/service/api/login/ticket/") && "DELETE" == method)
             {
-                bool removed;
-                lock (m_Tickets)
-                    removed = m_Tickets.Remove(path.Substring("/service/api/login/ticket/".Length));
-                if (!removed)
+                if (!m_Tickets.Remove(path.Substring("/service/api/login/ticket/".Length)))
                     throw new Reply(404, "Unknown ticket.");
                 Send(response, 200, "application/json", Encoding.UTF8.GetBytes("{}"));
                 return;
@@ -200,8 +196,7 @@ namespace CmisServer
             int colon = text.IndexOf(':');
             if (-1 != colon)
                 return m_Model.Users.TryGetValue(text.Substring(0, colon), out string password) && password == text.Substring(colon + 1) ? text.Substring(0, colon) : null;
-            lock (m_Tickets)
-                return m_Tickets.TryGetValue(text, out string user) ? user : null;
+            return m_Tickets.TryGetValue(text, out string user) ? user : null;
         }
 
         private XmlDocument ServiceDocument()
