@@ -2,7 +2,7 @@
 # Builds everything, then runs all tests under Mono, in a virtual X display (some tests open
 # windows). MONO_IOMAP=all lets the connector's paths with backslashes name real folders; the
 # uninstaller's tests run apart without it, as the uninstaller itself runs (see README). Extra
-# arguments go to the test runner, in both runs.
+# arguments go to the test runner's first run, of all the other tests.
 set -euo pipefail
 cd "$(dirname "$0")"
 ./build.sh
@@ -34,6 +34,6 @@ run() {
 }
 
 run out/test-output.txt all -noclass Tests.UninstallerTests "$@"
-run out/test-output-uninstaller.txt "" -class Tests.UninstallerTests "$@"
+run out/test-output-uninstaller.txt "" -class Tests.UninstallerTests
 echo "tests: $passed passed, $failures failed, $skipped skipped"
 [ "$failures" -eq 0 ]

@@ -252,10 +252,14 @@ namespace Tests
         }
 
         [Fact]
-        public void LicenseDialogPreviewsALevelAndRefusesAnInvalidCode()
+        public void LicenseDialogListsTheHostPreviewsALevelAndRefusesAnInvalidCode()
         {
+            CaptureHost.Program.Register();
+            KfxLicenseInfo capture = Utilities.GetAvailableLicenses().Single();
+            Assert.Equal(KfxApplication.OldCapture, capture.Application);
+            Assert.Matches("^3[0-9A-F]{4}-[0-9A-F]{5}-[0-9A-F]{5}-[0-9A-F]{2}$", capture.SerialNumber);
             Activation.Exporter = ExporterSettings.Exporter;
-            string preview = null;
+            string preview = null, product = null;
             bool refused = false;
             using (var dialog = new ActivationDialog())
             {
@@ -264,8 +268,10 @@ namespace Tests
                 timer.Tick += (sender, e) =>
                 {
                     Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form != dialog && "Activate Export Connector" == form.Text);
-                    if (null == preview && dialog.Visible)
+                    DataGridView products = Control<DataGridView>(dialog, "lstProducts");
+                    if (null == preview && dialog.Visible && 0 < products.RowCount && null != products.Rows[0].Cells[0].Value)
                     {
+                        product = string.Join(" ", products.Rows.Cast<DataGridViewRow>().Where(row => !row.IsNewRow).SelectMany(row => row.Cells.Cast<DataGridViewCell>()).Select(cell => cell.Value));
                         Control<TextBox>(dialog, "txtActivationCode").Text = "K" + new string('0', 36);
                         preview = Control<Label>(dialog, "txtLicenseLevel").Text;
                         dialog.BeginInvoke(new Action(() => Control<Button>(dialog, "btnActivate").PerformClick()));
@@ -284,6 +290,7 @@ namespace Tests
                 timer.Start();
                 dialog.ShowDialog();
             }
+            Assert.Equal("Capture " + capture.SerialNumber + " K No ", product);
             Assert.Equal("K", preview);
             Assert.True(refused);
             Assert.False(Activation.IsActivated());

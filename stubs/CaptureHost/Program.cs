@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using Kofax.ReleaseLib;
+using Microsoft.Win32;
 
 namespace CaptureHost
 {
@@ -28,6 +29,7 @@ namespace CaptureHost
                 Console.Error.WriteLine("Usage: CaptureHost.exe setup <batch class file> | action <batch class file> <KfxActionValue name>... | export <batch class file> <batch folder>");
                 return 2;
             }
+            Register();
             string batchClassFile = args[1];
             ReleaseSetupData setup = BatchClass.Load(batchClassFile);
             setup.Applied += (sender, e) => BatchClass.Save(batchClassFile, setup);
@@ -48,6 +50,16 @@ namespace CaptureHost
             // still queued: a short pause lets it finish.
             System.Threading.Thread.Sleep(100);
             return result;
+        }
+
+        /// <summary>
+        /// Registers this host as the installed capture product, as the product's installation does:
+        /// its folder, where the connector's licence code looks for it.
+        /// </summary>
+        public static void Register()
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Kofax Image Products\Ascent Capture"))
+                key.SetValue("InstallLocation", AppDomain.CurrentDomain.BaseDirectory);
         }
 
         /// <summary>Creates the class of the connector that has this ProgId.</summary>

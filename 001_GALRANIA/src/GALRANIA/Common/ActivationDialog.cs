@@ -23,6 +23,8 @@ namespace GALRANIA.Common
             // The grid sits one pixel inside the disabled list box, which acts as its border.
             lstProducts.Location = new System.Drawing.Point(lstProductsBorder.Left + 1, lstProductsBorder.Top + 1);
             lstProducts.Size = new System.Drawing.Size(lstProductsBorder.Width - 2, lstProductsBorder.Height - 2);
+            // Mono stacks the border's window over the grid: the grid comes to the front again.
+            lstProducts.BringToFront();
             // Width can grow up to the screen width, but height stays fixed at its initial value.
             this.MaximumSize = new System.Drawing.Size(Screen.PrimaryScreen.Bounds.Width, Height);
             this.MinimumSize = new System.Drawing.Size(Size.Width, Size.Height);

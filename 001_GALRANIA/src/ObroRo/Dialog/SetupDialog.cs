@@ -532,7 +532,8 @@ namespace ObroRo.Dialog
 
         private void btnLicense_Click(object sender, EventArgs e)
         {
-            new ActivationDialog().ShowDialog();
+            using (var dialog = new ActivationDialog())
+                dialog.ShowDialog();
         }
 
         private void btnOK_Click(object sender, EventArgs e)
