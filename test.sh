@@ -10,12 +10,14 @@ packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages:
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 passed=0 failures=0 skipped=0
 
-# run LOG [MONO_IOMAP value] runner-arguments...: adds the run's summary to the counts.
+# run LOG IOMAP runner-arguments...: runs with MONO_IOMAP=IOMAP (none when empty) and adds the
+# run's summary to the counts.
 run() {
-    local log=$1 iomap=$2 status summary total errors failed skip _
+    local log=$1 status summary total errors failed skip _
+    if [ -n "$2" ]; then export MONO_IOMAP=$2; else unset MONO_IOMAP; fi
     shift 2
     set +e
-    MONO_IOMAP=$iomap xvfb-run -a mono "$runner" out/Tests.dll -noshadow -parallel none "$@" 2>&1 | tee "$log"
+    xvfb-run -a mono "$runner" out/Tests.dll -noshadow -parallel none "$@" 2>&1 | tee "$log"
     status=${PIPESTATUS[0]}
     set -e
     # A run that a filter leaves empty prints "Total: 0" alone.
