@@ -131,5 +131,13 @@ namespace Tests
             Exception date = Assert.ThrowsAny<Exception>(() => Upload("INV-5.tif", Support.Tiff(1, 2), new Dictionary<string, string> { { "acme:invoiceDate", "2024-05-01" } }, false, 64));
             Assert.StartsWith("Invalid date: 2024-05-01", date.Message);
         }
+
+        [Fact]
+        public void ArgumentFileNamesStayUniqueAcrossThreads()
+        {
+            var names = new System.Collections.Concurrent.ConcurrentBag<string>();
+            System.Threading.Tasks.Parallel.For(0, 50000, i => names.Add(TempDirectory.NewShortFileName(".txt")));
+            Assert.Equal(names.Count, names.Distinct().Count());
+        }
     }
 }

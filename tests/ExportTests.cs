@@ -98,6 +98,25 @@ namespace Tests
         }
 
         [Fact]
+        public void EachBatchOfOneScriptChecksItsOwnContentType()
+        {
+            var script = (ExporterExport)(object)CaptureHost.Program.Create("ObroRo.Export");
+            var results = new System.Collections.Generic.List<int>();
+            ReleaseData data = null;
+            foreach (var batch in new[] { Tuple.Create("Invoice (D:acme:invoice)", "doc1", "INV-1001"), Tuple.Create("Memo (D:acme:memo)", "doc2", "INV-1002") })
+            {
+                script.OpenScript();
+                data = new ReleaseData(SetupTests.Configured(m_Repository.Url, settings => settings.ContentType = batch.Item1), "Batch 7", 1, Path.Combine(m_Batch, batch.Item2 + ".tif"), null, new System.Collections.Generic.Dictionary<string, string> { { "InvoiceNumber", batch.Item3 } });
+                script.DocumentData = data;
+                results.Add((int)script.ReleaseDoc());
+                script.CloseScript();
+            }
+            Assert.Equal(new[] { 0, 1 }, results);
+            Assert.Contains("SendMessage (Error): Content type 'Memo (D:acme:memo)', as defined in the export setup dialog box, does not exist.", data.Messages);
+            Assert.False(File.Exists(m_Repository.Local("Sites/Invoices/Batch 7/INV-1002")));
+        }
+
+        [Fact]
         public void AServerErrorFailsTheRestOfTheBatch()
         {
             Directory.CreateDirectory(m_Repository.Local("Sites/Invoices/Batch 7"));

@@ -49,6 +49,7 @@ namespace ObroRo
             // document name in the batch.
             m_ExportSucceeded = true;
             m_Initialized = false;
+            m_ExportContentType = null;
             m_ExportStart = DateTime.Now;
             m_DocumentNumber = 0;
 

@@ -38,6 +38,10 @@ namespace CB_Alfresco.Alfresco
             // Length is the UTF-8 byte count, not the string length, so non-ASCII text still
             // matches the body sent.
             request.ContentLength = bytes.Length;
+
+            // make sure TLS 1.2 is turned back on before the request stream connects.
+            System.Net.ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
+
             using (Stream stream = request.GetRequestStream())
             {
                 stream.Write(bytes, 0, bytes.Length);

@@ -44,15 +44,17 @@ namespace GALRANIA.Common
 		{
 			if (string.IsNullOrEmpty(path))
 				throw new Exception("TempDirectory not opened.");
-			while (--m_FileNumber >= 0)
-			{
-				string tempFile = System.IO.Path.Combine(path, string.Format("{0:D9}{1}", m_FileNumber, fileExtension));
-				if (!File.Exists(tempFile))
+			// The same lock as Open's: the counter is never read while Open sets it, nor by two threads at once.
+			lock (m_NewInstanceLock)
+				while (--m_FileNumber >= 0)
 				{
-					return tempFile;
+					string tempFile = System.IO.Path.Combine(path, string.Format("{0:D9}{1}", m_FileNumber, fileExtension));
+					if (!File.Exists(tempFile))
+					{
+						return tempFile;
+					}
+					
 				}
-				
-			}
 			throw new Exception("No temp file name available.");
 		}
 		static readonly object m_NewInstanceLock = new object();

@@ -26,7 +26,7 @@ namespace ObroRo.Dialog
         private string m_Connected_Url, m_Connected_UserName, m_Connected_Password;
 
         internal string UserName { get { return txtUserName.Text.Trim(); } set { txtUserName.Text = value.Trim(); } }
-        internal string Password { get { return txtPassword.Text.Trim(); } set { txtPassword.Text = value.Trim(); } }
+        internal string Password { get { return txtPassword.Text; } set { txtPassword.Text = value; } }
         /// <summary>
         /// The cast relies on the item order of lstAuthentication matching the AuthorizationMode
         /// values: "Ticket" is at index 0 and "Basic Authentication" at index 1.
@@ -383,11 +383,11 @@ namespace ObroRo.Dialog
 
         private void btnRepository_Click(object sender, EventArgs e)
         {
-            BrowseRepositoryDialog browse = new BrowseRepositoryDialog(m_Connector) { Folder = txtRepository.Text };
-            if (DialogResult.OK == browse.ShowDialog())
-            {
-                txtRepository.Text = browse.Folder;
-            }
+            using (BrowseRepositoryDialog browse = new BrowseRepositoryDialog(m_Connector) { Folder = txtRepository.Text })
+                if (DialogResult.OK == browse.ShowDialog())
+                {
+                    txtRepository.Text = browse.Folder;
+                }
         }
 
         private void txtDocumentName_TextChanged(object sender, EventArgs e)
@@ -460,25 +460,25 @@ namespace ObroRo.Dialog
         private void btnMappingAdd_Click(object sender, EventArgs e)
         {
             // -1 tells the mapping dialog this is a new entry.
-            IndexFieldMappingDialog dlg = new IndexFieldMappingDialog(m_IndexFields, m_IndexFieldNames, FieldMapping, -1);
-            if (DialogResult.OK == dlg.ShowDialog())
-            {
-                IndexFieldMapping mapping = dlg.IndexFieldMapping;
-                lstMapping.Items.Add(mapping);
-                lstMapping.SelectedItem = mapping;
-            }
+            using (IndexFieldMappingDialog dlg = new IndexFieldMappingDialog(m_IndexFields, m_IndexFieldNames, FieldMapping, -1))
+                if (DialogResult.OK == dlg.ShowDialog())
+                {
+                    IndexFieldMapping mapping = dlg.IndexFieldMapping;
+                    lstMapping.Items.Add(mapping);
+                    lstMapping.SelectedItem = mapping;
+                }
         }
 
         private void btnMappingModify_Click(object sender, EventArgs e)
         {
             if (lstMapping.SelectedItem != null)
             {
-                IndexFieldMappingDialog dlg = new IndexFieldMappingDialog(m_IndexFields, m_IndexFieldNames, FieldMapping, lstMapping.SelectedIndex);
-                if (DialogResult.OK == dlg.ShowDialog())
-                {
-                    // The edited mapping replaces the old one at the same position.
-                    lstMapping.Items[lstMapping.SelectedIndex] = dlg.IndexFieldMapping;
-                }
+                using (IndexFieldMappingDialog dlg = new IndexFieldMappingDialog(m_IndexFields, m_IndexFieldNames, FieldMapping, lstMapping.SelectedIndex))
+                    if (DialogResult.OK == dlg.ShowDialog())
+                    {
+                        // The edited mapping replaces the old one at the same position.
+                        lstMapping.Items[lstMapping.SelectedIndex] = dlg.IndexFieldMapping;
+                    }
             }
         }
 
