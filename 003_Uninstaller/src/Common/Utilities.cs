@@ -192,7 +192,7 @@ namespace Uninstaller.Common
         internal static string ExpressVer()
         {
             var foo = ExpressVersion().Split('.');
-            return foo[0] + "." + foo[1];
+            return 1 < foo.Length ? foo[0] + "." + foo[1] : foo[0];
         }
 
         /// <summary>
@@ -280,9 +280,10 @@ namespace Uninstaller.Common
 
         internal static void CreateDirectory(string directory)
         {
-            // The current-directory marker "." is skipped so that a relative file name with no
-            // folder part does not hit the short-path guard.
-            if (@"." != directory)
+            // The current-directory marker "." and the empty folder part of a relative file name
+            // are skipped, so that a relative file name with no folder part does not hit the
+            // short-path guard.
+            if (@"." != directory && string.Empty != directory)
             {
                 // Do not create root or other critical folders
                 if (4 >= directory.Length)

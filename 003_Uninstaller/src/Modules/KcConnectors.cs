@@ -169,16 +169,17 @@ namespace Uninstaller.Modules
                         UnregisterProduct(connectorProductInfo.Item2[1], this.m_ConnectorNames[i]);
 
                         //  Connector is currently registered and must be unregistered,
-                        //  before connector's folder can be deleted.
-                        string infFileName = Directory.GetFiles(
+                        //  before connector's folder can be deleted. A folder already removed, or
+                        //  without its .inf file, gives none: the hosts then warn.
+                        string infFolder =
                             Path.Combine(
                                 Path.Combine(
                                     //  Application files ...
                                     Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles),
                                     @"DorreNia\Kofax\ExportConnectors"),
                                 this.m_ConnectorStringIds[i]
-                            )
-                            , "*.inf",SearchOption.TopDirectoryOnly)[0];
+                            );
+                        string infFileName = Directory.Exists(infFolder) ? Directory.GetFiles(infFolder, "*.inf", SearchOption.TopDirectoryOnly).FirstOrDefault() : null;
 
                         // An empty or null bin folder means that host product is not installed, so
                         // it is skipped without a warning.
@@ -245,12 +246,14 @@ namespace Uninstaller.Modules
                 ),
                 WindowStyle = ProcessWindowStyle.Hidden,
             };
-            p = new Process { StartInfo = info };
-            // A missing tool is reported as a failure, so the caller adds a manual-removal
-            // warning.
-            if (!File.Exists(p.StartInfo.FileName)) return false;
-            p.Start(); p.WaitForExit();
-            return p.ExitCode == 0;
+            using (p = new Process { StartInfo = info })
+            {
+                // A missing tool is reported as a failure, so the caller adds a manual-removal
+                // warning.
+                if (!File.Exists(p.StartInfo.FileName)) return false;
+                p.Start(); p.WaitForExit();
+                return p.ExitCode == 0;
+            }
         }
 
         #endregion

@@ -117,9 +117,9 @@ namespace Uninstaller.Modules
 
             if (this.m_InstallVersion == 2000)
             {
-                // If the Express bin folder is absent, nothing is removed, including the registry
-                // entries and data folders handled later.
-                if (!Directory.Exists(expressBin)) return;
+                // If the Express bin folder is absent, no file is removed there, but the registry
+                // entries and data folders still are.
+                if (!Directory.Exists(expressBin)) { ProcessProductInfo(expressBin); return; }
 
                 string connectorPath = Path.Combine(expressBin, "ExportConnectors");
                 foreach (string connectorFileName in this.m_ConnectorFileNames)
@@ -167,9 +167,10 @@ namespace Uninstaller.Modules
                             Delete(expressBin, connectorProductInfo.Item2);
                             break;
 
-                        // Shared files are deleted only when no product key under SOFTWARE\DorreNia
-                        // still has Category "Express,Export Connectors". The break leaves only
-                        // the inner loop. Any registry error leaves the files in place.
+                        // Shared files are deleted only when no product key under SOFTWARE\DorreNia,
+                        // other than this connector's own, still has Category "Express,Export
+                        // Connectors". The break leaves only the inner loop. Any registry error
+                        // leaves the files in place.
                         case "CB.Exp.Bin.DelIfLast":
                             try
                             {
@@ -179,7 +180,8 @@ namespace Uninstaller.Modules
                                     if (rootKey != null)
                                         foreach (string productId in rootKey.GetSubKeyNames())
                                             using (var productKey = rootKey.OpenSubKey(productId))
-                                                if ("Express,Export Connectors" == productKey.GetValue("Category") as string)
+                                                if ("Express,Export Connectors" == productKey.GetValue("Category") as string
+                                                    && !this.m_ConnectorsProductInfos[i].Any(info => "CB.Id" == info.Item1 && 0 == string.Compare(productId, info.Item2[1], StringComparison.OrdinalIgnoreCase)))
                                                 {
                                                     thisIsTheLast = false;
                                                     break;
@@ -229,6 +231,8 @@ namespace Uninstaller.Modules
         /// </summary>
         private static void Delete(string destinationFolder, string[] fileNames)
         {
+            // A missing folder has no files to delete (an empty name would make them relative).
+            if (!Directory.Exists(destinationFolder)) return;
             foreach (var fileName in fileNames)
             {
                 //  Delete the file ...

@@ -200,11 +200,12 @@ namespace Uninstaller.Modules
                         }                        
                     }
 
-                    // Delete the second data folder
-                    Utilities.DeleteDirectory(dataFolder2);            
+                    // Delete the second data folder, unless the loop above kept something in it
+                    try { Directory.Delete(dataFolder2); } catch (Exception) { }            
 
-                    // Clean out the programs folder
-                    foreach (var subfolder in Directory.GetDirectories(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"DorreNia\Programs\MetaServer"), "*.*", SearchOption.TopDirectoryOnly))
+                    // Clean out the programs folder, when there is one
+                    var programsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"DorreNia\Programs\MetaServer");
+                    foreach (var subfolder in Directory.Exists(programsFolder) ? Directory.GetDirectories(programsFolder, "*.*", SearchOption.TopDirectoryOnly) : new String[0])
                     {
                         var name = Path.GetFileName(subfolder);
                         // Data is handled above, and License keeps the activation. Every other
