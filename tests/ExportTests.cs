@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -101,12 +102,12 @@ namespace Tests
         public void EachBatchOfOneScriptChecksItsOwnContentType()
         {
             var script = (ExporterExport)(object)CaptureHost.Program.Create("ObroRo.Export");
-            var results = new System.Collections.Generic.List<int>();
+            var results = new List<int>();
             ReleaseData data = null;
             foreach (var batch in new[] { Tuple.Create("Invoice (D:acme:invoice)", "doc1", "INV-1001"), Tuple.Create("Memo (D:acme:memo)", "doc2", "INV-1002") })
             {
                 script.OpenScript();
-                data = new ReleaseData(SetupTests.Configured(m_Repository.Url, settings => settings.ContentType = batch.Item1), "Batch 7", 1, Path.Combine(m_Batch, batch.Item2 + ".tif"), null, new System.Collections.Generic.Dictionary<string, string> { { "InvoiceNumber", batch.Item3 } });
+                data = new ReleaseData(SetupTests.Configured(m_Repository.Url, settings => settings.ContentType = batch.Item1), "Batch 7", 1, Path.Combine(m_Batch, batch.Item2 + ".tif"), null, new Dictionary<string, string> { { "InvoiceNumber", batch.Item3 } });
                 script.DocumentData = data;
                 results.Add((int)script.ReleaseDoc());
                 script.CloseScript();
