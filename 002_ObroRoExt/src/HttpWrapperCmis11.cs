@@ -8,7 +8,7 @@ namespace ObroRo_Ext
 {
 	public class HttpWrapperCmis11
 	{
-		public static HttpStatusCode Post6(string command, string xmlRequest, string xmlResult, string authorization)
+		public static HttpStatusCode Post(string command, string xmlRequest, string xmlResult, string authorization)
 		{
 			try
 			{
@@ -62,7 +62,7 @@ namespace ObroRo_Ext
 			return HttpStatusCode.OK;
 		}
 
-		public static HttpStatusCode Put6(string command, string fileName, string mimeType, int timeout, string authorization, bool noChunk, int maxChunkSize, string logDir)
+		public static HttpStatusCode Put(string command, string fileName, string mimeType, int timeout, string authorization, bool noChunk, int maxChunkSize, string logDir)
 		{
 			Log log = new Log(logDir);
 			long offset = 0;
@@ -79,13 +79,13 @@ namespace ObroRo_Ext
 			using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
 			{
 				long fileLength = new FileInfo(fileName).Length;
-				long chunkSize = noChunk ? fileLength : (long)maxChunkSize;
+				long chunkSize = noChunk ? fileLength : maxChunkSize;
 				byte[] buffer = new byte[chunkSize];
 
 				while (offset < fileLength)
 				{
 					log.Write(@"Upload_" + offset.ToString(), chunkSize.ToString());
-					HttpStatusCode result = Put6(0 == offset ? create : append, fileStream, mimeType, timeout, authorization, offset, buffer);
+					HttpStatusCode result = Put(0 == offset ? create : append, fileStream, mimeType, timeout, authorization, offset, buffer);
 					if (HttpStatusCode.OK != result && HttpStatusCode.Created != result)
 					{
 						log.Write(@"Upload_Error", result.ToString());
@@ -104,7 +104,7 @@ namespace ObroRo_Ext
 			return HttpStatusCode.OK;
 		}
 
-		private static HttpStatusCode Put6(string command, FileStream fileStream, string mimeType, int timeout, string authorization, long offset, byte[] buffer)
+		private static HttpStatusCode Put(string command, FileStream fileStream, string mimeType, int timeout, string authorization, long offset, byte[] buffer)
 		{
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(command);
 
@@ -126,10 +126,9 @@ namespace ObroRo_Ext
 				stream.Write(buffer, 0, bytesRead);
 			}
 
-			using (WebResponse response = request.GetResponse())
+			using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
 			{
-				HttpWebResponse httpResponse = (HttpWebResponse)response;
-				return httpResponse.StatusCode;
+				return response.StatusCode;
 			}
 		}
 	}

@@ -41,7 +41,7 @@ namespace ObroRo_Ext
 						if (10 == Arguments.Length)
 						{
 							logDir = Argument(Arguments, 9, "LogDir");
-							return (int)HttpWrapperCmis11.Put6(
+							return (int)HttpWrapperCmis11.Put(
 								Argument(Arguments, 2, "MediaLink"), // command
 								Argument(Arguments, 3, "FileName"), // fileName
 								Argument(Arguments, 4, "MimeType"), // mimeType
@@ -58,7 +58,7 @@ namespace ObroRo_Ext
 						if (7 == Arguments.Length)
 						{
 							logDir = Argument(Arguments, 6, "LogDir");
-							return (int)HttpWrapperCmis11.Post6(
+							return (int)HttpWrapperCmis11.Post(
 								Argument(Arguments, 2, "MediaLink"), // command
 								Argument(Arguments, 3, "Request"), // xmlRequest
 								Argument(Arguments, 4, "Result"), // xmlResult
