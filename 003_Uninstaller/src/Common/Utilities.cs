@@ -191,8 +191,8 @@ namespace Uninstaller.Common
 
         internal static string ExpressVer()
         {
-            var foo = ExpressVersion().Split('.');
-            return 1 < foo.Length ? foo[0] + "." + foo[1] : foo[0];
+            var versionParts = ExpressVersion().Split('.');
+            return 1 < versionParts.Length ? versionParts[0] + "." + versionParts[1] : versionParts[0];
         }
 
         /// <summary>
@@ -363,7 +363,7 @@ namespace Uninstaller.Common
                     if (File.Exists(destination))
                     {
                         // Clears the read-only flag so that the destination can be overwritten.
-                        var fileInfo = new FileInfo(destination) {IsReadOnly = false};
+                        new FileInfo(destination).IsReadOnly = false;
                     }
                     // DontOverwrite uses CreateNew, which throws if the destination already
                     // exists.
@@ -412,12 +412,12 @@ namespace Uninstaller.Common
         {
             var sb = new StringBuilder();
 
-            var bubble = -1;
+            var count = -1;
             foreach (var ch in str.Where(ch => ' ' != ch && '-' != ch))
             {
-                if (5 <= ++bubble)
+                if (5 <= ++count)
                 {
-                    bubble = 0;
+                    count = 0;
                     sb.Append('-');
                 }
                 sb.Append(ch);
@@ -473,10 +473,9 @@ namespace Uninstaller.Common
         {
             using (var registry = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\DorreNia"))
             {
-                var keyHandle = productId;
                 if (null != registry)
                 {
-                    registry.DeleteSubKeyTree(keyHandle, throwOnMissingSubKey: false);
+                    registry.DeleteSubKeyTree(productId, throwOnMissingSubKey: false);
                 }
             }
         }

@@ -76,15 +76,15 @@ namespace Uninstaller.Modules
             {
                 // The VRS uninstaller sits inside this folder, so it must run before the folder is
                 // deleted below. Once the folder is gone, UninstallVrs finds nothing and returns.
-                var captureInstallFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "DorreNia\\Programs\\Admin");
+                var installFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "DorreNia\\Programs\\Admin");
 
                 // Do not stop the service. Other applications may be using it.
 
                 // Uninstall VRS
-                WinMetaServerServer.UninstallVrs(captureInstallFolder, "Admin");
+                WinMetaServerServer.UninstallVrs(installFolder, "Admin");
 
                 // Remove the application files
-                Utilities.DeleteDirectory(captureInstallFolder);
+                Utilities.DeleteDirectory(installFolder);
                 
                 // Remove start menu shortcuts
                 Utilities.DeleteShortcuts("MetaServer Admin");

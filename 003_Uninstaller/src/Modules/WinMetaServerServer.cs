@@ -118,10 +118,10 @@ namespace Uninstaller.Modules
             warnings = new String[0];    
             if (m_InstallVersion == 2000) 
             {
-                var captureInstallFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), @"DorreNia\Programs\MetaServer");
+                var installFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), @"DorreNia\Programs\MetaServer");
 
                 // Stop the service
-                var appExe = String.IsNullOrEmpty(m_ApplicationExe) ? ApplicationInstallLocation(m_ApplicationId) : Path.Combine(captureInstallFolder, m_ApplicationExe);
+                var appExe = String.IsNullOrEmpty(m_ApplicationExe) ? ApplicationInstallLocation(m_ApplicationId) : Path.Combine(installFolder, m_ApplicationExe);
                 
                 // Watch out for a case where the install failed before the service could be setup
                 var serviceWasInstalled = 0 < Process.GetProcessesByName("MetaService").Length;
@@ -153,10 +153,10 @@ namespace Uninstaller.Modules
                     }
 
                     // Uninstall VRS
-                    UninstallVrs(captureInstallFolder, "MetaServer");
+                    UninstallVrs(installFolder, "MetaServer");
                 
                     // Remove the application files
-                    Utilities.DeleteDirectory(captureInstallFolder);                
+                    Utilities.DeleteDirectory(installFolder);                
                 
                     // Remove start menu shortcuts
                     Utilities.DeleteShortcuts(String.Format(@"{0}/{1}", "MetaServer", "Start or restart"));

@@ -76,10 +76,10 @@ namespace Uninstaller.Modules
             warnings = new String[0];    
             if (m_InstallVersion == 2000) 
             {
-                var captureInstallFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "DorreNia\\Programs\\Validation");
+                var installFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "DorreNia\\Programs\\Validation");
     
                 // Remove the application files
-                Utilities.DeleteDirectory(captureInstallFolder);
+                Utilities.DeleteDirectory(installFolder);
                 
                 // Remove start menu shortcuts
                 Utilities.DeleteShortcuts("MetaServer Operator");
