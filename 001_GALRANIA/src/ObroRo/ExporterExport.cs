@@ -5,7 +5,6 @@ using System.Linq;
 using CB_Alfresco.Alfresco;
 using GALRANIA.Common;
 using Kofax.ReleaseLib;
-using IndexField = CB_Alfresco.Alfresco.IndexField;
 
 namespace ObroRo
 {
@@ -126,7 +125,7 @@ namespace ObroRo
 
                         // Get content and aspect index fields, to be used further to validate the export settings (setup dialog box)
                         // - content index fields
-                        List<string> indexFields = m_Connector.GetIndexFields(m_ExportContentType.Xml, true).Select<IndexField, string>(indexField => indexField.Name).ToList();
+                        List<string> indexFields = m_Connector.GetIndexFields(m_ExportContentType.Xml, true).Select(indexField => indexField.Name).ToList();
 
                         // - aspect index fields
                         List<Aspect> aspects = new List<Aspect>();
@@ -145,7 +144,7 @@ namespace ObroRo
                                     throw new Exception(String.Format("Aspect '{0}', as defined in the setup dialog box, does not exist.", aspectId));
 
                                 aspects.Add(aspect);
-                                indexFields.AddRange(m_Connector.GetIndexFields(aspect.Xml, true).Select<IndexField, string>(indexField => indexField.Name).ToList());
+                                indexFields.AddRange(m_Connector.GetIndexFields(aspect.Xml, true).Select(indexField => indexField.Name).ToList());
                             }
                         }
 

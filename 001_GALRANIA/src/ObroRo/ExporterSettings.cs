@@ -188,7 +188,7 @@ namespace ObroRo
         /// <summary>
         /// Deserializer
         /// </summary>
-        internal new void Deserialize()
+        internal void Deserialize()
         {
             // Read once before the version switch; each field mapping is rebuilt against this list
             // of current document index fields.

@@ -123,10 +123,9 @@ namespace CB_Alfresco.Alfresco
             try
             {
                 // ask for the reply using try catch to catch errors
-                using (WebResponse reply = request.GetResponse())
+                using (HttpWebResponse reply = (HttpWebResponse)request.GetResponse())
                 {
-                    HttpWebResponse webResponse = (HttpWebResponse)reply;
-                    return webResponse.StatusCode;
+                    return reply.StatusCode;
                 }
             }
             catch (Exception)
@@ -167,10 +166,9 @@ namespace CB_Alfresco.Alfresco
             }
 
             // ask for the reply
-            using (WebResponse reply = request.GetResponse())
+            using (HttpWebResponse reply = (HttpWebResponse)request.GetResponse())
             {
-                HttpWebResponse webResponse = (HttpWebResponse)reply;
-                return webResponse.StatusCode;
+                return reply.StatusCode;
             }
         }
 

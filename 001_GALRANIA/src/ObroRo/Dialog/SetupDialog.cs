@@ -672,7 +672,7 @@ namespace ObroRo.Dialog
         {
             m_Connector.Close();
             // Enter triggers Connect when it is available, otherwise Cancel.
-            AcceptButton = btnConnect.Enabled ? (IButtonControl)btnConnect : (IButtonControl)btnCancel;
+            AcceptButton = btnConnect.Enabled ? btnConnect : btnCancel;
             grpDocuments.Enabled = false;
             btnOK.Enabled = false;
             txtAlfrescoVersion.Text = string.Empty;
@@ -686,7 +686,7 @@ namespace ObroRo.Dialog
             Password = Password;
             // new Uri throws UriFormatException for malformed or relative text. The exception
             // reaches the caller's message box.
-            Uri url = new Uri(Url);
+            new Uri(Url);
             if (String.IsNullOrEmpty(UserName))
             {
                 txtUserName.Focus();

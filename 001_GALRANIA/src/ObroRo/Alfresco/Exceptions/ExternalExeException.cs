@@ -21,8 +21,7 @@ namespace ObroRo.Alfresco.Exceptions
             {
                 var binaryFormatter = new BinaryFormatter();
                 binaryFormatter.Binder = new ExceptionOnlyBinder();
-                Exception ex = (Exception)binaryFormatter.Deserialize(stream);
-                return ex;
+                return (Exception)binaryFormatter.Deserialize(stream);
             }
         }
 
