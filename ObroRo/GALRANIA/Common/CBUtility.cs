@@ -16,7 +16,7 @@ namespace GALRANIA.Common
         internal int Id;
         internal string ShowValue;
 
-        internal EvaluateOption(string menu, string subMenu, string text, string value, string help, string tag, bool id)
+        internal EvaluateOption(string menu, string subMenu, string text, string value, string help, string tag, bool menuItem)
         {
             Menu = menu;
             SubMenu = subMenu;
@@ -25,7 +25,7 @@ namespace GALRANIA.Common
             Help = help;
             Tag = tag;
             // true gives Id 0, which makes it a menu candidate; UpdateMenu later renumbers it.
-            Id = id ? 0 : -1;
+            Id = menuItem ? 0 : -1;
             ShowValue = string.Empty;
         }
 
@@ -106,8 +106,8 @@ namespace GALRANIA.Common
             ToolStripMenuItem[] subMenu = new ToolStripMenuItem[2];
 
             // Rebuild menus
-            var FirstOption = false;
-            int Id = 0;
+            var separatorPending = false;
+            int nextId = 0;
             int firstIndexFieldId = -1;
             foreach (EvaluateOption option in Options())
             {
@@ -116,7 +116,7 @@ namespace GALRANIA.Common
                 if (0 > option.Id)
                 {  // Exclude top level options not a menu item
                     if (string.IsNullOrEmpty(option.Tag))
-                        FirstOption = true;
+                        separatorPending = true;
                 }
                 else
                 {
@@ -126,7 +126,7 @@ namespace GALRANIA.Common
                     {
                         // Ids are given in Options() order, so they follow menu order and the
                         // first index field's Id can offset later index fields.
-                        option.Id = Id++;
+                        option.Id = nextId++;
 
                         option.UpdateShow(indexFields);
 
@@ -158,7 +158,7 @@ namespace GALRANIA.Common
                             menuItem.Click += clickHandler;
                             if (string.IsNullOrEmpty(option.Menu))
                             {
-                                if (FirstOption)
+                                if (separatorPending)
                                     menu.Items.Add(new ToolStripSeparator());
                                 menu.Items.Add(menuItem);
                             }
@@ -171,7 +171,7 @@ namespace GALRANIA.Common
                                 {
                                     subMenu[0] = new ToolStripMenuItem(option.Menu);
                                     subMenu[1] = null;
-                                    if (FirstOption)
+                                    if (separatorPending)
                                         menu.Items.Add(new ToolStripSeparator());
                                     menu.Items.Add(subMenu[0]);
                                 }
@@ -191,7 +191,7 @@ namespace GALRANIA.Common
                         }
                         // The separator request is used up by the first visible option after it,
                         // even when no menu item was built.
-                        FirstOption = false;
+                        separatorPending = false;
                     }
                 }
             }
